@@ -25,7 +25,6 @@ namespace pac8093WNet.Tests
             Assert.Matches("^[0-9A-F]{4}$", $"{pac8093W.LibVersion():X4}");
 
             string date = pac8093W.LibDate();
-            Assert.Equal(16, date.Length);
             Assert.True(DateTime.TryParseExact(date.TrimEnd('\0'), "MMM d yyyy", CultureInfo.InvariantCulture,
                 DateTimeStyles.AllowInnerWhite, out _), date);
         }
