@@ -102,16 +102,21 @@ namespace i9093_ReadCounts_Csharp
         /// <summary>
         /// Order matters: the mode is applied, then counts and the latched index are cleared before
         /// the preset and filter are written. If the preset text is empty or not a whole number,
-        /// Convert.ToInt32 throws after the mode, reset and clear have already reached the card,
-        /// and the filter, XOR and latch mode are not sent.
+        /// nothing is sent to the card.
         /// </summary>
         private void Set0_btm_Click(object sender, RoutedEventArgs e)
         {
             int ch = 0;
+            int preset;
+            if (!Int32.TryParse(Preset_txt[ch].Text, out preset))
+            {
+                Status_txt.Text = "Preset Error!!";
+                return;
+            }
             pac8093W.SetChannelMode(slot, ch, Mode_cmb[ch].SelectedIndex);
             pac8093W.ResetEncoder(slot, ch);
             pac8093W.ClearLatchedIndex(slot, ch);
-            pac8093W.SetPreset(slot, ch, Convert.ToInt32(Preset_txt[ch].Text));
+            pac8093W.SetPreset(slot, ch, preset);
             pac8093W.SetLowPassFilter(slot, ch, LPF_cmb[ch].SelectedIndex);
             // IsChecked is a nullable bool, so the indeterminate state (null) is sent as 0, the
             // same as unchecked.
@@ -131,10 +136,16 @@ namespace i9093_ReadCounts_Csharp
         private void Set1_btm_Click(object sender, RoutedEventArgs e)
         {
             int ch = 1;
+            int preset;
+            if (!Int32.TryParse(Preset_txt[ch].Text, out preset))
+            {
+                Status_txt.Text = "Preset Error!!";
+                return;
+            }
             pac8093W.SetChannelMode(slot, ch, Mode_cmb[ch].SelectedIndex);
             pac8093W.ResetEncoder(slot, ch);
             pac8093W.ClearLatchedIndex(slot, ch);
-            pac8093W.SetPreset(slot, ch, Convert.ToInt32(Preset_txt[ch].Text));
+            pac8093W.SetPreset(slot, ch, preset);
             pac8093W.SetLowPassFilter(slot, ch, LPF_cmb[ch].SelectedIndex);
             if (xor_ckb[ch].IsChecked == true)
             {
@@ -150,10 +161,16 @@ namespace i9093_ReadCounts_Csharp
         private void Set2_btm_Click(object sender, RoutedEventArgs e)
         {
             int ch = 2;
+            int preset;
+            if (!Int32.TryParse(Preset_txt[ch].Text, out preset))
+            {
+                Status_txt.Text = "Preset Error!!";
+                return;
+            }
             pac8093W.SetChannelMode(slot, ch, Mode_cmb[ch].SelectedIndex);
             pac8093W.ResetEncoder(slot, ch);
             pac8093W.ClearLatchedIndex(slot, ch);
-            pac8093W.SetPreset(slot, ch, Convert.ToInt32(Preset_txt[ch].Text));
+            pac8093W.SetPreset(slot, ch, preset);
             pac8093W.SetLowPassFilter(slot, ch, LPF_cmb[ch].SelectedIndex);
             if (xor_ckb[ch].IsChecked == true)
             {
@@ -175,12 +192,17 @@ namespace i9093_ReadCounts_Csharp
 
         /// <summary>
         /// Compare output is switched before the positions are written. A negative, empty or
-        /// non-numeric entry makes Convert.ToUInt32 throw, and then the first position or distance
-        /// is not sent.
+        /// non-numeric entry sends nothing to the card.
         /// </summary>
         private void C0_Trigger_Set_btn_Click(object sender, RoutedEventArgs e)
         {
             int ch = 0;
+            UInt32 first, distance;
+            if (!UInt32.TryParse(First_txt[ch].Text, out first) || !UInt32.TryParse(Distance_txt[ch].Text, out distance))
+            {
+                Status_txt.Text = "Trigger Error!!";
+                return;
+            }
             if (Compare_En_ckb[ch].IsChecked == true)
             {
                 pac8093W.ConfigTriggerOut(slot, ch, 1);
@@ -189,14 +211,20 @@ namespace i9093_ReadCounts_Csharp
             {
                 pac8093W.ConfigTriggerOut(slot, ch, 0);
             }
-            pac8093W.SetFirstTrigPosition(slot, ch, Convert.ToUInt32(First_txt[ch].Text));
+            pac8093W.SetFirstTrigPosition(slot, ch, first);
             // The direction index (0 Up, 1 Down) is passed unchanged as the direction argument.
-            pac8093W.SetTrigDistance(slot, ch, Dir_cmb[ch].SelectedIndex, Convert.ToUInt32(Distance_txt[ch].Text));
+            pac8093W.SetTrigDistance(slot, ch, Dir_cmb[ch].SelectedIndex, distance);
         }
 
         private void C1_Trigger_Set_btn_Click(object sender, RoutedEventArgs e)
         {
             int ch = 1;
+            UInt32 first, distance;
+            if (!UInt32.TryParse(First_txt[ch].Text, out first) || !UInt32.TryParse(Distance_txt[ch].Text, out distance))
+            {
+                Status_txt.Text = "Trigger Error!!";
+                return;
+            }
             if (Compare_En_ckb[ch].IsChecked == true)
             {
                 pac8093W.ConfigTriggerOut(slot, ch, 1);
@@ -205,13 +233,19 @@ namespace i9093_ReadCounts_Csharp
             {
                 pac8093W.ConfigTriggerOut(slot, ch, 0);
             }
-            pac8093W.SetFirstTrigPosition(slot, ch, Convert.ToUInt32(First_txt[ch].Text));
-            pac8093W.SetTrigDistance(slot, ch, Dir_cmb[ch].SelectedIndex, Convert.ToUInt32(Distance_txt[ch].Text));
+            pac8093W.SetFirstTrigPosition(slot, ch, first);
+            pac8093W.SetTrigDistance(slot, ch, Dir_cmb[ch].SelectedIndex, distance);
         }
 
         private void C2_Trigger_Set_btn_Click(object sender, RoutedEventArgs e)
         {
             int ch = 2;
+            UInt32 first, distance;
+            if (!UInt32.TryParse(First_txt[ch].Text, out first) || !UInt32.TryParse(Distance_txt[ch].Text, out distance))
+            {
+                Status_txt.Text = "Trigger Error!!";
+                return;
+            }
             if (Compare_En_ckb[ch].IsChecked == true)
             {
                 pac8093W.ConfigTriggerOut(slot, ch, 1);
@@ -220,8 +254,8 @@ namespace i9093_ReadCounts_Csharp
             {
                 pac8093W.ConfigTriggerOut(slot, ch, 0);
             }
-            pac8093W.SetFirstTrigPosition(slot, ch, Convert.ToUInt32(First_txt[ch].Text));
-            pac8093W.SetTrigDistance(slot, ch, Dir_cmb[ch].SelectedIndex, Convert.ToUInt32(Distance_txt[ch].Text));
+            pac8093W.SetFirstTrigPosition(slot, ch, first);
+            pac8093W.SetTrigDistance(slot, ch, Dir_cmb[ch].SelectedIndex, distance);
         }
 
         /// <summary>
@@ -236,7 +270,11 @@ namespace i9093_ReadCounts_Csharp
 
             for (iChannel = 0; iChannel < 3; iChannel++)
             {
-                pac8093W.ReadEncoder(slot, iChannel, ref dataCounts);
+                if (pac8093W.ReadEncoder(slot, iChannel, ref dataCounts) != 0)
+                {
+                    Status_txt.Text = "Read Failed!!";
+                    return;
+                }
                 Encoder_txt[iChannel].Text = dataCounts.ToString();
 
                 pac8093W.ReadIndex(slot, iChannel, ref dataZ);

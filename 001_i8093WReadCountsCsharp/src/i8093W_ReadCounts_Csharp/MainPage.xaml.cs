@@ -130,16 +130,21 @@ namespace i8093W_ReadCounts_Csharp
 		        break;
 		    }
             }
+            // The preset is parsed before anything is sent, so empty or non-numeric text leaves the
+            // channel as it was.
+            int preset;
+            if (!Int32.TryParse(Preset_txt[channel].Text, out preset))
+            {
+                Status_txt.Text = "Preset Error!!";
+                return;
+            }
             pac8093W.SetChannelMode(slot, channel, Mode_cmb[channel].SelectedIndex);
 
                 // The counter is reset and the latched index cleared on every Set, so applying new
                 // settings always discards the channel's current count.
                 pac8093W.ResetEncoder(slot, channel);
                 pac8093W.ClearLatchedIndex(slot, channel);
-                // Convert.ToInt32 throws FormatException on empty or non-numeric text and
-                // OverflowException outside Int32 range; mode, reset and latch clear have already
-                // been sent by then, so the channel is left half-configured.
-                pac8093W.SetPreset(slot, channel, Convert.ToInt32(Preset_txt[channel].Text));
+                pac8093W.SetPreset(slot, channel, preset);
 
                 // IsChecked is bool?, so .Value throws if a checkbox is ever made three-state and
                 // left indeterminate.
@@ -174,7 +179,11 @@ namespace i8093W_ReadCounts_Csharp
 
             for (short i = 0; i < 3; i++)
             {
-                      pac8093W.ReadEncoder(slot, i, ref encoder);
+                      if (pac8093W.ReadEncoder(slot, i, ref encoder) != 0)
+                      {
+                          Status_txt.Text = "Read Failed!!";
+                          return;
+                      }
                       Value_txt[i].Text=encoder.ToString();
 
                       pac8093W.ReadFreq(slot, i, ref freq);
@@ -183,8 +192,7 @@ namespace i8093W_ReadCounts_Csharp
                       pac8093W.ReadIndex(slot, i, ref index);
                       Z_txt[i].Text = index.ToString();
 
-                      // Status and latched value come back together from one call; neither return
-                      // code is checked, so a failed read shows the previous channel's values.
+                      // Status and latched value come back together from one call.
                       pac8093W.GetIndexLatchStatus(slot, i, ref state, ref latchval);
                       State_txt[i].Text = state.ToString();
                       Latch_txt[i].Text = latchval.ToString();

@@ -217,13 +217,9 @@ namespace pac8093WNet
             return (LANNOTRA.pac_i8093W_ReadFreq(Slot, Channel, ref FreqVal));
         }
 
-        /// <summary>
-        /// The driver's status code is dropped here, so a failed reset gives the caller no
-        /// indication.
-        /// </summary>
-        public static void ResetEncoder(int Slot, int Channel)
+        public static short ResetEncoder(int Slot, int Channel)
         {
-            LANNOTRA.pac_i8093W_ResetEncoder(Slot, Channel);
+            return (LANNOTRA.pac_i8093W_ResetEncoder(Slot, Channel));
         }
 
 
@@ -233,12 +229,11 @@ namespace pac8093WNet
 
         }
         /// <summary>
-        /// The status code is also discarded here. C_Status keeps whatever value it held on entry
-        /// if the driver does not write to it.
+        /// C_Status keeps whatever value it held on entry if the driver does not write to it.
         /// </summary>
-        public static void ReadIndex(int Slot, int Channel, ref int C_Status)
+        public static short ReadIndex(int Slot, int Channel, ref int C_Status)
         {
-            LANNOTRA.pac_i8093W_GetIndex(Slot, Channel, ref C_Status);
+            return (LANNOTRA.pac_i8093W_GetIndex(Slot, Channel, ref C_Status));
         }
 
         /// <summary>
@@ -350,13 +345,12 @@ namespace pac8093WNet
 
 
         /// <summary>
-        /// Converts each ASCII byte to a two-byte UTF-16 unit. It then decodes only b.Length bytes
-        /// of the doubled buffer, which is about the first half. For example, a 32-byte input
-        /// becomes 64 UTF-16 bytes; decoding 32 of them gives 16 characters.
+        /// Converts each ASCII byte to a two-byte UTF-16 unit and decodes the whole converted
+        /// buffer, so a 32-byte input gives 32 characters.
         /// </summary>
         static string AscArr2Str(Byte[] b)
         {
-            return Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b), 0, b.Length);
+            return Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b));
 
         }
 
