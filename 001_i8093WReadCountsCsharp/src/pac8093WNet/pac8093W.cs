@@ -15,7 +15,7 @@ namespace pac8093WNet
         /// Holds the raw P/Invoke signatures. All of them load the x64 build of the driver DLL, so
         /// the app has to run as an x64 process for these calls to resolve.
         /// </summary>
-        static private class LANNOTRA
+        static private class NativeMethods
         {
             [DllImport("pac_i8093W_UWP_x64.dll")]
             public static extern short pac_i8093W_GetFirmwareVersion(int Slot);
@@ -152,12 +152,12 @@ namespace pac8093WNet
         }
         public static short LibVersion()
         {
-            return (LANNOTRA.pac_i8093W_GetLibVersion());
+            return (NativeMethods.pac_i8093W_GetLibVersion());
         }
 
         public static short FirmwareVersion(int slot)
         {
-            return (LANNOTRA.pac_i8093W_GetFirmwareVersion(slot));
+            return (NativeMethods.pac_i8093W_GetFirmwareVersion(slot));
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace pac8093WNet
         public static string LibDate()
         {
             byte[] b = new byte[32];
-            LANNOTRA.pac_i8093W_GetLibDate(b);
+            NativeMethods.pac_i8093W_GetLibDate(b);
             return AscArr2Str(b);
         }
         /// <summary>
@@ -177,55 +177,55 @@ namespace pac8093WNet
         /// </summary>
         public static short Init(int slot)
         {
-            return (LANNOTRA.pac_i8093W_Init(slot));
+            return (NativeMethods.pac_i8093W_Init(slot));
         }
 
         public static short SetChannelMode(int Slot, int Channel, int Mode)
         {
-            return (LANNOTRA.pac_i8093W_SetMode(Slot, Channel, Mode));
+            return (NativeMethods.pac_i8093W_SetMode(Slot, Channel, Mode));
         }
         public static short ReadChannelMode(int Slot, int Channel, ref int Mode)
         {
-            return (LANNOTRA.pac_i8093W_GetMode(Slot, Channel, ref Mode));
+            return (NativeMethods.pac_i8093W_GetMode(Slot, Channel, ref Mode));
         }
 
         public static short ReadXor(int Slot, int Channel, ref int XorReg)
         {
-            return (LANNOTRA.pac_i8093W_GetXOR(Slot, Channel, ref XorReg));
+            return (NativeMethods.pac_i8093W_GetXOR(Slot, Channel, ref XorReg));
         }
         public static short SetXor(int Slot, int Channel, int XorReg)
         {
-            return (LANNOTRA.pac_i8093W_SetXOR(Slot, Channel, XorReg));
+            return (NativeMethods.pac_i8093W_SetXOR(Slot, Channel, XorReg));
         }
 
         public static short SetPreset(int Slot, int Channel, int Preset)
         {
-            return (LANNOTRA.pac_i8093W_SetPresetValue(Slot, Channel, Preset));
+            return (NativeMethods.pac_i8093W_SetPresetValue(Slot, Channel, Preset));
         }
         public static short GetPreset(int Slot, int Channel, ref int Preset)
         {
-            return (LANNOTRA.pac_i8093W_GetPresetValue(Slot, Channel, ref Preset));
+            return (NativeMethods.pac_i8093W_GetPresetValue(Slot, Channel, ref Preset));
         }
 
         public static short ReadEncoder(int Slot, int Channel, ref int EncoderVal)
         {
-            return (LANNOTRA.pac_i8093W_Read32BitEncoder(Slot, Channel, ref EncoderVal));
+            return (NativeMethods.pac_i8093W_Read32BitEncoder(Slot, Channel, ref EncoderVal));
         }
 
         public static short ReadFreq(int Slot, int Channel, ref float FreqVal)
         {
-            return (LANNOTRA.pac_i8093W_ReadFreq(Slot, Channel, ref FreqVal));
+            return (NativeMethods.pac_i8093W_ReadFreq(Slot, Channel, ref FreqVal));
         }
 
         public static short ResetEncoder(int Slot, int Channel)
         {
-            return (LANNOTRA.pac_i8093W_ResetEncoder(Slot, Channel));
+            return (NativeMethods.pac_i8093W_ResetEncoder(Slot, Channel));
         }
 
 
         public static short ReadLineStatus(int Slot, int Channel, ref int A_Status, ref int B_Status, ref int C_Status)
         {
-            return (LANNOTRA.pac_i8093W_GetLineStatus(Slot, Channel, ref A_Status, ref B_Status, ref C_Status));
+            return (NativeMethods.pac_i8093W_GetLineStatus(Slot, Channel, ref A_Status, ref B_Status, ref C_Status));
 
         }
         /// <summary>
@@ -233,7 +233,7 @@ namespace pac8093WNet
         /// </summary>
         public static short ReadIndex(int Slot, int Channel, ref int C_Status)
         {
-            return (LANNOTRA.pac_i8093W_GetIndex(Slot, Channel, ref C_Status));
+            return (NativeMethods.pac_i8093W_GetIndex(Slot, Channel, ref C_Status));
         }
 
         /// <summary>
@@ -242,105 +242,105 @@ namespace pac8093WNet
         /// </summary>
         public static short GetIndexLatchStatus(int Slot, int Channel, ref int latchedStatus, ref int ifEnableLatch)
         {
-            return (LANNOTRA.pac_i8093W_GetIndexLatchStatus(Slot, Channel, ref latchedStatus, ref ifEnableLatch));
+            return (NativeMethods.pac_i8093W_GetIndexLatchStatus(Slot, Channel, ref latchedStatus, ref ifEnableLatch));
         }
 
         public static short SetIndexLatchStatus(int Slot, int Channel, int ifEnableLatch)
         {
-            return (LANNOTRA.pac_i8093W_SetIndexLatchStatus(Slot, Channel, ifEnableLatch));
+            return (NativeMethods.pac_i8093W_SetIndexLatchStatus(Slot, Channel, ifEnableLatch));
         }
 
         public static short ClearLatchedIndex(int Slot, int Channel)
         {
-            return (LANNOTRA.pac_i8093W_ClearLatchedIndex(Slot, Channel));
+            return (NativeMethods.pac_i8093W_ClearLatchedIndex(Slot, Channel));
         }
 
         public static int SetLowPassFilter(int slot, int ch, int filter)
         {
-            return (LANNOTRA.pac_i8093W_SetLowPassFilter(slot, ch, filter));
+            return (NativeMethods.pac_i8093W_SetLowPassFilter(slot, ch, filter));
         }
         public static int GetLowPassFilter(int slot, int ch, ref int filter)
         {
-            return (LANNOTRA.pac_i8093W_GetLowPassFilter(slot, ch, ref filter));
+            return (NativeMethods.pac_i8093W_GetLowPassFilter(slot, ch, ref filter));
         }
 
         public static int ReadIndexLatchedPosition(int slot, int ch, ref int Data32)
         {
-            return (LANNOTRA.pac_i8093W_ReadIndexLatchedPosition(slot, ch, ref Data32));
+            return (NativeMethods.pac_i8093W_ReadIndexLatchedPosition(slot, ch, ref Data32));
         }
 
         public static int ReadExTrigLatchedPosition(int slot, int ch, ref int Data32)
         {
-            return (LANNOTRA.pac_i8093W_ReadExTrigLatchedPosition(slot, ch, ref Data32));
+            return (NativeMethods.pac_i8093W_ReadExTrigLatchedPosition(slot, ch, ref Data32));
         }
 
         public static int SetExTrigMode(int slot, int ch, Byte Mode)
         {
-            return (LANNOTRA.pac_i8093W_SetExTrigMode(slot, ch, Mode));
+            return (NativeMethods.pac_i8093W_SetExTrigMode(slot, ch, Mode));
         }
         public static int GetExTrigMode(int slot, int ch, ref Byte Mode)
         {
-            return (LANNOTRA.pac_i8093W_GetExTrigMode(slot, ch, ref Mode));
+            return (NativeMethods.pac_i8093W_GetExTrigMode(slot, ch, ref Mode));
         }
 
         public static int SetExSignal(int slot, Byte Edge)
         {
-            return (LANNOTRA.pac_i8093W_SetExSignal(slot, Edge));
+            return (NativeMethods.pac_i8093W_SetExSignal(slot, Edge));
         }
         public static int GetExSignal(int slot,ref Byte Edge)
         {
-            return (LANNOTRA.pac_i8093W_GetExSignal(slot,ref Edge));
+            return (NativeMethods.pac_i8093W_GetExSignal(slot,ref Edge));
         }
 
 
         public static int SetFirstTrigPosition(int slot, int ch, UInt32 Position)
         {
-            return (LANNOTRA.pac_i8093W_SetFirstTrigPosition(slot, ch, Position));
+            return (NativeMethods.pac_i8093W_SetFirstTrigPosition(slot, ch, Position));
         }
         public static int GetFirstTrigPosition(int slot, int ch, ref UInt32 Position)
         {
-            return (LANNOTRA.pac_i8093W_GetFirstTrigPosition(slot, ch,ref Position));
+            return (NativeMethods.pac_i8093W_GetFirstTrigPosition(slot, ch,ref Position));
         }
 
         public static int SetTrigDistance(int slot, int ch, int dir, UInt32 Distance)
         {
-            return (LANNOTRA.pac_i8093W_SetTrigDistance(slot, ch, dir,Distance));
+            return (NativeMethods.pac_i8093W_SetTrigDistance(slot, ch, dir,Distance));
         }
         public static int GetTrigDistance(int slot, int ch, ref int dir, ref UInt32 Distance)
         {
-            return (LANNOTRA.pac_i8093W_GetTrigDistance(slot, ch, ref dir, ref Distance));
+            return (NativeMethods.pac_i8093W_GetTrigDistance(slot, ch, ref dir, ref Distance));
         }
 
 
         public static int ReadNextPosition(int slot, int ch, ref int Data32)
         {
-            return (LANNOTRA.pac_i8093W_ReadNextPosition(slot, ch, ref Data32));
+            return (NativeMethods.pac_i8093W_ReadNextPosition(slot, ch, ref Data32));
         }
 
         public static int ClearNextPosition(int slot, int ch)
         {
-            return (LANNOTRA.pac_i8093W_ClearNextPosition(slot, ch));
+            return (NativeMethods.pac_i8093W_ClearNextPosition(slot, ch));
         }
 
 
         public static int SetPreTriggerSteps(int slot,int ch, Byte Steps)
         {
-            return (LANNOTRA.pac_i8093W_SetPreTriggerSteps(slot, ch,Steps));
+            return (NativeMethods.pac_i8093W_SetPreTriggerSteps(slot, ch,Steps));
         }
 
         public static int GetPreTriggerSteps(int slot, int ch, ref Byte Steps)
         {
-            return (LANNOTRA.pac_i8093W_GetPreTriggerSteps(slot,ch, ref Steps));
+            return (NativeMethods.pac_i8093W_GetPreTriggerSteps(slot,ch, ref Steps));
         }
 
         public static int ConfigTriggerOut(int slot, int ch, Byte enStatus)
         {
-            return (LANNOTRA.pac_i8093W_ConfigTriggerOut(slot, ch, enStatus));
+            return (NativeMethods.pac_i8093W_ConfigTriggerOut(slot, ch, enStatus));
         }
 
         public static int GetTriggerOutConfig(int slot, int ch, ref Byte enStatus)
         {
-            return (LANNOTRA.pac_i8093W_GetTriggerOutConfig(slot, ch, ref enStatus));
+            return (NativeMethods.pac_i8093W_GetTriggerOutConfig(slot, ch, ref enStatus));
         }
 
 
