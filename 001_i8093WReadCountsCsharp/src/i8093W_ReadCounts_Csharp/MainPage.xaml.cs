@@ -78,7 +78,7 @@ namespace i8093W_ReadCounts_Csharp
             };
             // Shown as four uppercase hex digits, zero-padded.
             Library_ver_txt.Text = $"{pac8093W.LibVersion():X4}";
-            Library_date_txt.Text = $"{pac8093W.LibDate()}";
+            Library_date_txt.Text = pac8093W.LibDate();
         }
 
         private void slot_cbx_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -110,7 +110,7 @@ namespace i8093W_ReadCounts_Csharp
                 }
 	        else
 	        	{
-                        Firmware_ver_txt.Text=$"--";
+                        Firmware_ver_txt.Text="--";
 		        Status_txt.Text="Init Failed!!";
                 }            
         }
